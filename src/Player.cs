@@ -24,6 +24,7 @@ public class Player : MonoBehaviour
     Transform holding;
     Transform aimCandidate;
     Transform aiming;
+    Transform chairSatOn;
 
     MouseLook[] mouseLooks;
     FirstPersonDrifter drifter;
@@ -163,6 +164,7 @@ public class Player : MonoBehaviour
     void Sit(Transform chair)
     {
         timesSat++;
+        chairSatOn = chair;
         foreach (var mouse in mouseLooks) {
             mouse.enabled = false;
         }
@@ -235,6 +237,8 @@ public class Player : MonoBehaviour
     public void Stand()
     {
         drifter.enabled = true;
+        // The chair was disabled by Sit; it can be sat on again.
+        chairSatOn.GetComponent<Collider>().enabled = true;
         UnlockMouseLookAtDay();
     }
 
@@ -257,6 +261,7 @@ public class Player : MonoBehaviour
         aiming = candidate;
         aiming.GetComponent<Recorder>().EnableMouseLook();
         LockMouseLook();
+        UIManager.instance.ShowHideAimOverlay(true);
     }
 
     void StopAim()
@@ -267,6 +272,7 @@ public class Player : MonoBehaviour
         aiming.GetComponent<Recorder>().DisableMouseLook();
         aiming = null;
         UnlockMouseLook();
+        UIManager.instance.ShowHideAimOverlay(false);
     }
 
     void Drop()
