@@ -4,8 +4,6 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class GameTests
 {
     readonly Scene s = Scene.Build();
