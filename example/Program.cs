@@ -74,6 +74,9 @@ public static class Program
         Input.SetAxis(y, 0);
     }
 
+    // The text a LocalizedTMpro shows on screen.
+    public static string Shown(LocalizedTMpro text) => text.GetComponent<TextMeshProUGUI>().text;
+
     static float Signed(float angle) => angle > 180 ? angle - 360 : angle;
 
     static void Print(Scene s)
@@ -83,8 +86,8 @@ public static class Program
         var ui = s.ui;
         var fade = ui.fadeScreen;
         var preview = s.preview.GetComponent<CanvasGroup>().alpha > 0 ? s.preview.GetComponent<RawImage>().texture.name : "hidden";
-        Console.WriteLine($"  screen: bottom \"{ui.bottomText.GetComponent<TextMeshProUGUI>().text}\" sub \"{ui.bottomSubText.GetComponent<TextMeshProUGUI>().text}\""
-            + $" main \"{ui.mainText.GetComponent<TextMeshProUGUI>().text}\" fade {fade.alpha:F2} {fade.GetComponent<Image>().color}"
+        Console.WriteLine($"  screen: bottom \"{Shown(ui.bottomText)}\" sub \"{Shown(ui.bottomSubText)}\""
+            + $" main \"{Shown(ui.mainText)}\" fade {fade.alpha:F2} {fade.GetComponent<Image>().color}"
             + $" preview {preview} aim {(ui.aimOverlay.alpha > 0 ? "shown" : "hidden")}");
         var p = s.player.transform;
         var held = new[] { s.recorder1, s.recorder2 }.FirstOrDefault(r => r.transform.parent == s.camera);

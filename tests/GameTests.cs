@@ -1,6 +1,5 @@
 using System.Linq;
 using SmartLocalization;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -14,9 +13,8 @@ public class GameTests
     }
 
     static string Text(string key) => LanguageManager.Instance.GetTextValue(key);
-    static string Shown(LocalizedTMpro text) => text.GetComponent<TextMeshProUGUI>().text;
-    string Bottom => Shown(s.ui.bottomText);
-    string Main => Shown(s.ui.mainText);
+    string Bottom => Program.Shown(s.ui.bottomText);
+    string Main => Program.Shown(s.ui.mainText);
     float Yaw => s.player.transform.localEulerAngles.y;
     static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, $"{expected} != {actual}");
     static void Near(float expected, float actual) => Assert.Equal(expected, actual, 2);
@@ -33,7 +31,7 @@ public class GameTests
     {
         var recorder = s.recorder1.transform;
         Assert.Equal(Text("$recorder"), Bottom);
-        Assert.Equal(Text("$recorder.sub"), Shown(s.ui.bottomSubText));
+        Assert.Equal(Text("$recorder.sub"), Program.Shown(s.ui.bottomSubText));
         Assert.Equal(1, s.preview.GetComponent<CanvasGroup>().alpha);
         Assert.Equal("Recorder1View", s.preview.GetComponent<UnityEngine.UI.RawImage>().texture.name);
 
@@ -76,7 +74,7 @@ public class GameTests
     {
         Do("mouse 90 0");
         Assert.Equal(Text("$chair"), Bottom);
-        Assert.Equal("", Shown(s.ui.bottomSubText));
+        Assert.Equal("", Program.Shown(s.ui.bottomSubText));
         Do("key E", "wait 1.5");
         Assert.False(s.game.isNight);
         Do("wait 0.6");
