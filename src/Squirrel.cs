@@ -214,7 +214,7 @@ public class Squirrel : MonoBehaviour
             if (currentPoint.tree != null && i == 0)
             {
                 var nextPoint = waypoints[i + 1];
-                var treeHeightPosition = GetFloorPosition(currentPoint.tree.position) + Vector3.up * 30f;
+                var treeHeightPosition = GetFloorPosition(currentPoint.tree.position) + Vector3.up * squirrelTreeHeight;
                 Vector3 jumpOffDirection = Vector3.up * 1.5f;
 
                 AgentState idle = new AgentState();
@@ -301,7 +301,8 @@ public class Squirrel : MonoBehaviour
             }
             else
             {
-                var previousPoint1 = waypoints[i - 1];
+                // A plain first point has no waypoint before it, so its run starts where it is.
+                var previousPoint1 = i > 0 ? waypoints[i - 1] : currentPoint;
 
                 AgentState run = new AgentState();
                 run.name = "[" + i + "] Run ";
