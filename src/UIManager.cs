@@ -19,6 +19,8 @@ public class UIManager : MonoBehaviour
 
     public static UIManager instance;
 
+    Tweener fadeTween;
+
     private void Awake()
     {
         instance = this;
@@ -74,6 +76,8 @@ public class UIManager : MonoBehaviour
 
     public void FadeTo(Color color, float duration)
     {
+        // An earlier fade still running is stopped, so it cannot overwrite this one's alpha.
+        fadeTween?.Kill();
         fadeScreen.GetComponent<Image>().color = color;
         // Always starts from transparent, so the fade restarts even when the screen is already
         // opaque.
@@ -86,7 +90,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            DOTween.To(
+            fadeTween = DOTween.To(
                 () => fadeScreen.alpha,
                 x => fadeScreen.alpha = x,
                 1, duration
@@ -96,10 +100,10 @@ public class UIManager : MonoBehaviour
 
     public void FadeFrom(Color color, float duration)
     {
+        fadeTween?.Kill();
         fadeScreen.GetComponent<Image>().color = color;
         fadeScreen.alpha = 1;
-        // Tweens already running on the alpha are not stopped, so overlapping fades can compete.
-        DOTween.To(
+        fadeTween = DOTween.To(
             () => fadeScreen.alpha,
             x => fadeScreen.alpha = x,
             0, duration

@@ -9,8 +9,11 @@ namespace DG.Tweening
     {
         internal Func<float, bool> step;
         Action complete;
+        bool killed;
         public Tweener OnComplete(Action action) { complete = action; return this; }
-        internal bool Step(float dt) { if (!step(dt)) return false; complete?.Invoke(); return true; }
+        // A killed tween sets nothing more and does not complete.
+        public void Kill() => killed = true;
+        internal bool Step(float dt) { if (killed) return true; if (!step(dt)) return false; complete?.Invoke(); return true; }
     }
 
     public static class DOTween

@@ -169,6 +169,12 @@ public class GameTests
         Do("wait 30");
         Assert.Equal(0, q.progress);
         Assert.Equal(0, s.game.squirrelTime);
+
+        // A path that starts at a plain point idles there first.
+        s.path.points[0].tree = null;
+        s.game.GotoNight();
+        At("[0] Idle");
+        Near(new Vector3(8, 0, 20), q.transform.position);
     }
 
     [Fact]
@@ -204,6 +210,12 @@ public class GameTests
         Near(0.5f, s.ui.fadeScreen.alpha);
         Do("wait 0.6");
         Assert.Equal(0, s.ui.fadeScreen.alpha);
+        // An instant fade-to during a fade-out stays opaque.
+        s.ui.FadeFrom(Color.black, 1);
+        Do("wait 0.5");
+        s.ui.FadeTo(Color.white, 0);
+        Do("wait 0.6");
+        Assert.Equal(1, s.ui.fadeScreen.alpha);
     }
 
     [Fact]
