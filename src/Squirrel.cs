@@ -256,13 +256,13 @@ public class Squirrel : MonoBehaviour
             }
             else if(currentPoint.tree != null)
             {
-                var delayedTreePosition = GetFloorPosition(currentPoint.tree.position) + Vector3.up * 30f;
+                var treeHeightPosition = GetFloorPosition(currentPoint.tree.position) + Vector3.up * 30f;
                 // Trees after the first point and plain waypoints read the previous waypoint,
                 // which is why index 0 is handled separately.
-                var previousPoint2 = waypoints[i - 1];
+                var previousPoint = waypoints[i - 1];
 
                 // For getting the right rotation
-                var squirrelRunToTreeDirection = (GetFloorPosition(previousPoint2.transform.position) - GetFloorPosition(currentPoint.tree.position)).withY(0).normalized;
+                var squirrelRunToTreeDirection = (GetFloorPosition(previousPoint.transform.position) - GetFloorPosition(currentPoint.tree.position)).withY(0).normalized;
 
                 AgentState runBeforMagicTree = new AgentState();
                 runBeforMagicTree.name = "[" + i + "] Run to Magic Tree";
@@ -271,14 +271,13 @@ public class Squirrel : MonoBehaviour
                 runBeforMagicTree.animationSpeed = jumpAnimSpeed;
                 // Distance is measured from the raw previous waypoint, not the previous state's
                 // end, so timing can differ slightly from the drawn motion.
-                var travelDistanceRunTree = Vector3.Distance(runBeforMagicTree.endPosition, previousPoint2.transform.position);
+                var travelDistanceRunTree = Vector3.Distance(runBeforMagicTree.endPosition, previousPoint.transform.position);
                 runBeforMagicTree.time = travelDistanceRunTree / speed;
                 states.Add(runBeforMagicTree);
 
-                var previousBeforMagicTree = runBeforMagicTree;
                 AgentState idleBeforMagicTree = new AgentState();
                 idleBeforMagicTree.name = "[" + i + "] Idle at Magic Tree";
-                idleBeforMagicTree.endPosition = previousBeforMagicTree.endPosition;
+                idleBeforMagicTree.endPosition = runBeforMagicTree.endPosition;
                 idleBeforMagicTree.SetIdle();
                 idleBeforMagicTree.animationSpeed = idleAnimSpeed;
                 idleBeforMagicTree.time = idleByTreeTime;
@@ -288,7 +287,7 @@ public class Squirrel : MonoBehaviour
 
                 AgentState runUpTree = new AgentState();
                 runUpTree.name = "[" + i + "] Run Up Magic Tree";
-                runUpTree.endPosition = delayedTreePosition;
+                runUpTree.endPosition = treeHeightPosition;
                 runUpTree.SetJump();
                 runUpTree.animationSpeed = jumpAnimSpeed;
                 runUpTree.tree = currentPoint.tree;
@@ -302,14 +301,14 @@ public class Squirrel : MonoBehaviour
             else
             {
                 // A plain first point has no waypoint before it, so its run starts where it is.
-                var previousPoint1 = i > 0 ? waypoints[i - 1] : currentPoint;
+                var previousPoint = i > 0 ? waypoints[i - 1] : currentPoint;
 
                 AgentState run = new AgentState();
                 run.name = "[" + i + "] Run ";
                 run.endPosition = currentPoint.transform.position;
                 run.SetJump();
                 run.animationSpeed = jumpAnimSpeed;
-                var travelDistance = Vector3.Distance(run.endPosition, previousPoint1.transform.position);
+                var travelDistance = Vector3.Distance(run.endPosition, previousPoint.transform.position);
                 run.time = travelDistance / speed;
                 states.Add(run);
 
