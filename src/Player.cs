@@ -91,7 +91,7 @@ public class Player : MonoBehaviour
         }
 
         var hit = new RaycastHit();
-        bool hit2 = Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, radius, LayerMask.GetMask(new []{"Default", "tree"}));
+        bool raySuccess = Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, radius, LayerMask.GetMask(new []{"Default", "tree"}));
         Debug.DrawRay(Camera.main.transform.position, Camera.main.transform.forward * radius, Color.red, 0.1f);
         // Cleared every frame so aiming only starts while the ray is on a recorder and the hands
         // are empty.
@@ -99,7 +99,7 @@ public class Player : MonoBehaviour
 
         // Hidden every frame; the recorder branch below shows it again while one is targeted.
         PreviewUI.instance.Hide();
-        if (hit2)
+        if (raySuccess)
         {
             if (hit.collider.tag == "Recorder")
             {
