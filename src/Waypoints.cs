@@ -55,10 +55,7 @@ public class Waypoints : MonoBehaviour
                 Debug.LogError("Camera.current is null");
                 return;
             }
-            var scp1 = p1;
-            var scp2 = p2;
-
-            Vector3 v1 = (scp2 - scp1).normalized; // line direction
+            Vector3 v1 = (p2 - p1).normalized; // line direction
             Vector3 v2 = (c.transform.position - p1).normalized; // direction to camera
             Vector3 n = Vector3.Cross(v1, v2); // normal vector
             for (int i = 0; i < count; i++)
@@ -66,7 +63,7 @@ public class Waypoints : MonoBehaviour
                 // Offsets run from -0.5 to +0.5 times width times scale, for example width 10 and
                 // scale 0.1 give lines 1 unit apart.
                 Vector3 o = n * width * scale * ((float)i / (count - 1) - 0.5f);
-                Gizmos.DrawLine(scp1 + o, scp2 + o);
+                Gizmos.DrawLine(p1 + o, p2 + o);
             }
         }
     }
