@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,9 +31,7 @@ public class slidertest : MonoBehaviour
     public void SetProgress(float value)
     {
         // Searches the scene on every call, which is costly if the slider changes often.
-        List<timetest> times = new List<timetest>(FindObjectsOfType<timetest>());
-
-        foreach (timetest currentObj in times)
+        foreach (timetest currentObj in FindObjectsOfType<timetest>())
         {
             currentObj.SetProgress(value);
         }
